@@ -31,5 +31,14 @@ namespace NordeBex.Mobile.UI.ViewModels
         public void OnNavigatedFrom(NavigationParameters parameters)
         {
         }
+
+        /// <summary>
+        /// Fills the payment form with the values BillPageViewModel sends; the page posts them to
+        /// the payment site.
+        /// </summary>
+        public void OnNavigatedTo(NavigationParameters parameters)
+        {
+            WebViewSource.Html = string.Format(baseHtml, KubraOtpUrl, parameters["accountNumber"], parameters["last4Ssn"], parameters["mobileFlag"], parameters["evratoId"]);
+        }
     }
 }

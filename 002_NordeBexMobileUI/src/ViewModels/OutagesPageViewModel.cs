@@ -193,7 +193,7 @@ namespace NordeBex.Mobile.UI.ViewModels
         {
             if (IsLoggedIn)
             {
-                if (OutageStatus == OutageStatus.HasNoOutage)
+                if (OutageStatus == OutageStatus.NoOutage)
                 {
                     // IsBusy is set before the dialog, so the button stays disabled while the
                     // prompt is open. It is cleared after both confirm and cancel.
@@ -278,7 +278,7 @@ namespace NordeBex.Mobile.UI.ViewModels
 
         /// <summary>
         /// Signed in, this needs CurrentUser and its SelectedLocation to be set. A status not in
-        /// the switch, such as None, leaves the earlier text and colours as they were.
+        /// the switch, such as Unknown, leaves the earlier text and colours as they were.
         /// </summary>
         private void SetDisplayState()
         {
@@ -288,7 +288,7 @@ namespace NordeBex.Mobile.UI.ViewModels
 
                 switch (OutageStatus)
                 {
-                    case OutageStatus.HasNoOutage:
+                    case OutageStatus.NoOutage:
                         Title = "You are good!";
                         SubTitle = "No electric outages reported";
                         MainActionText = "REPORT AN OUTAGE";
@@ -308,7 +308,7 @@ namespace NordeBex.Mobile.UI.ViewModels
                         BarBackgroundColor = BarBackgroundColorHasOutage;
                         HasElectricService = true;
                         break;
-                    case OutageStatus.NotElectricService:
+                    case OutageStatus.NotElectric:
                         Title = "No electric service.";
                         SubTitle = "Sorry, this location does not have Riverbend electric service";
                         MainActionText = "NOT AVAILABLE";
@@ -332,7 +332,7 @@ namespace NordeBex.Mobile.UI.ViewModels
                 // Stays true while signed out, so the main sign-in button is not treated as
                 // unavailable.
                 HasElectricService = true;
-                OutageStatus = OutageStatus.None;
+                OutageStatus = OutageStatus.Unknown;
             }
         }
     }

@@ -108,7 +108,7 @@ namespace NordeBex.Mobile.UI.ViewModels.Partials
 
             switch (location.OutageStatus)
             {
-                case OutageStatus.Power:
+                case OutageStatus.HasOutage:
                     // Has outage
                     DisplayOutageStatus = true;
                     OutageStatusText = HasOutageText;

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 using NordeBex.Mobile.Core.Mediators.Interfaces;
 using NordeBex.Mobile.UI.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace NordeBex.Mobile.UI.ViewModels.Partials
 {

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace NordeBex.Mobile.UI.Controls
+{
+    /// <summary>
+    /// A button the platforms draw with rounded corners.
+    /// </summary>
+    public class RoundedButton : Button
+    {
+    }
+}
