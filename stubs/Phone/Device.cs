@@ -5,6 +5,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -30,6 +31,8 @@ namespace Phone
         public Device(string platform)
         {
             RuntimePlatform = platform;
+            // The phone's locale.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("en-US");
             Xamarin.Forms.Device.PlatformServices = this;
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(this);
             httpListener = new ActivityListener

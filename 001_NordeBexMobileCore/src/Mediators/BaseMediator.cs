@@ -21,7 +21,7 @@ namespace NordeBex.Mobile.Core.Mediators
     /// </summary>
     public abstract class BaseMediator : IBaseMediator
     {
-        private const string ClientApiUrl = "https://utility-mobile-api.example/";
+        private static readonly string ClientApiUrl = Environment.GetEnvironmentVariable("NORDEBEX_API_URL") ?? "https://utility-mobile-api.example/";
         /// <summary>
         /// Caps refreshes at one every five seconds; the counter only resets on success, so
         /// failures can be retried at once.
