@@ -166,7 +166,15 @@ namespace Phone
         public override void Post(SendOrPostCallback d, object state)
         {
             Interlocked.Increment(ref busy);
-            queue.Add((d, state));
+            try
+            {
+                queue.Add((d, state));
+            }
+            catch (InvalidOperationException)
+            {
+                // The phone is off: late timers and replies are dropped.
+                Interlocked.Decrement(ref busy);
+            }
         }
 
         public override void Send(SendOrPostCallback d, object state)
