@@ -19,11 +19,11 @@ namespace Prism.Commands
         }
 
         public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
-            : this(() => { executeMethod(); return Task.CompletedTask; }, canExecuteMethod, true)
+            : this(() => { executeMethod(); return Task.CompletedTask; }, canExecuteMethod)
         {
         }
 
-        private DelegateCommand(Func<Task> executeMethod, Func<bool> canExecuteMethod, bool unused)
+        private DelegateCommand(Func<Task> executeMethod, Func<bool> canExecuteMethod)
         {
             this.executeMethod = executeMethod;
             this.canExecuteMethod = canExecuteMethod ?? (() => true);
@@ -31,7 +31,7 @@ namespace Prism.Commands
 
         public static DelegateCommand FromAsyncHandler(Func<Task> executeMethod, Func<bool> canExecuteMethod = null)
         {
-            return new DelegateCommand(executeMethod, canExecuteMethod, true);
+            return new DelegateCommand(executeMethod, canExecuteMethod);
         }
 
         public bool CanExecute(object parameter)

@@ -1,7 +1,6 @@
 // Stand-in for Prism.Events (Prism.Core): one aggregator of events, subscribers called on publish.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Prism.Events
 {
