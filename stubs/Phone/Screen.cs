@@ -108,6 +108,22 @@ namespace Phone
             return true;
         }
 
+        /// <summary>
+        /// Presses the back button as Android does: the top modal (or the main page) gets it, and an
+        /// unhandled press closes the modal; false when there is nothing to go back to.
+        /// </summary>
+        public bool Back()
+        {
+            return device.Run(() =>
+            {
+                var navigation = device.App.MainPage.Navigation;
+                if ((navigation.ModalStack.LastOrDefault() ?? device.App.MainPage).SendBackButtonPressed()) return true;
+                if (navigation.ModalStack.Count == 0) return false;
+                navigation.PopModalAsync();
+                return true;
+            });
+        }
+
         private Action FindTouch(string text)
         {
             var page = TopPage;
