@@ -109,19 +109,13 @@ namespace Phone
         }
 
         /// <summary>
-        /// Presses the back button as Android does: the top modal (or the main page) gets it, and an
-        /// unhandled press closes the modal; false when there is nothing to go back to.
+        /// Presses the back button as Android does: the top modal (or the main page) gets it, which
+        /// pops a navigation page or, left unhandled on a modal, closes it (Xamarin.Forms' Page does
+        /// that); false when there is nothing to go back to.
         /// </summary>
         public bool Back()
         {
-            return device.Run(() =>
-            {
-                var navigation = device.App.MainPage.Navigation;
-                if ((navigation.ModalStack.LastOrDefault() ?? device.App.MainPage).SendBackButtonPressed()) return true;
-                if (navigation.ModalStack.Count == 0) return false;
-                navigation.PopModalAsync();
-                return true;
-            });
+            return device.Run(() => (device.App.MainPage.Navigation.ModalStack.LastOrDefault() ?? device.App.MainPage).SendBackButtonPressed());
         }
 
         private Action FindTouch(string text)
