@@ -156,12 +156,9 @@ namespace NordeBex.Tests
             Assert.True(Screen.Type(placeholder, text), $"No entry '{placeholder}':\n{Shown}");
         }
 
-        /// <summary>
-        /// The phone's back button on a page pushed inside a tab.
-        /// </summary>
         protected void Back()
         {
-            Device.Run(() => Screen.TopPage.Navigation.PopAsync());
+            Assert.True(Screen.Back(), $"Nothing to go back to:\n{Shown}");
         }
 
         protected void LogIn(string accountNumber = Dana, string ssnLast4 = DanaSsn)
