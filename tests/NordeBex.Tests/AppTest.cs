@@ -107,9 +107,12 @@ namespace NordeBex.Tests
         protected Phone.Device Device { get; private set; }
         protected Screen Screen { get; private set; }
 
-        // Starts the server, and sets NORDEBEX_API_URL, before BaseMediator reads it.
+        // Starts the server, and sets NORDEBEX_API_URL, before BaseMediator reads it. The phone
+        // keeps Tokyo time, east of UTC, where a shifted date-only value shows the day before.
         static AppTest()
         {
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
         }
 
         protected AppTest()

@@ -346,7 +346,7 @@ namespace NordeBex.Tests
 
             var bill = await new BillMediator(events).GetBillDetails("100200300411");
             Assert.Equal(0m, bill.TotalBalance);
-            Assert.Equal(new DateTime(2027, 1, 20, 12, 0, 0, DateTimeKind.Utc), bill.DueDate.ToUniversalTime());
+            Assert.Equal(new DateTime(2027, 1, 20), bill.DueDate);
             Assert.Equal(OutageStatus.NotElectric, await new OutageMediator(events).GetOutageStatus("100200300422"));
             Assert.Equal(new[] { "Customer Center Downtown", "Customer Center North" }, new PaymentLocationMediator().RetrieveCardList().Select(x => x.LocationName));
         }

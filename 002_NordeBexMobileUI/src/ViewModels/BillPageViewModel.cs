@@ -152,9 +152,9 @@ namespace NordeBex.Mobile.UI.ViewModels
                 var location = user.SelectedLocation;
 
                 BalanceDue = string.Format("{0:C}", location.BillDetail.TotalBalance);
-                // The due date is converted to UTC before formatting, so a local midnight date can
-                // show as a neighbouring day depending on the device offset.
-                BalanceDueDate = string.Format("Total due {0:MMM d, yyyy}*", location.BillDetail.DueDate.ToUniversalTime());
+                // The due date is formatted as it came, so a date-only value keeps its day on any
+                // device offset.
+                BalanceDueDate = string.Format("Total due {0:MMM d, yyyy}*", location.BillDetail.DueDate);
                 // Zero or negative balances are dimmed the same way as the logged-out state; e.g.
                 // 12.50 shows at full opacity, 0 or -3.00 at 0.35.
                 BalanceOpacity = location.BillDetail.TotalBalance > 0 ? 1f : 0.35f;

@@ -96,9 +96,9 @@ namespace NordeBex.Mobile.UI.ViewModels.Partials
 
         public DashboardCardPartialViewModel(ServiceLocation location, IEventAggregator eventAggregator, IAccountMediator accountMediator) : base()
         {
-            // The due date is converted to UTC before formatting, e.g. "Mar. 5, 2024"; a local
-            // time near midnight can therefore show the next or previous day.
-            string dueDateDisplay = location.BillDetail.DueDate.ToUniversalTime().ToString("MMM. d, yyyy");
+            // The due date is formatted as it came, e.g. "Mar. 5, 2024", so a date-only value
+            // keeps its day on any device offset.
+            string dueDateDisplay = location.BillDetail.DueDate.ToString("MMM. d, yyyy");
 
             StreetName = location.Address;
             AccountNumber = location.AccountNumberForDisplay;
