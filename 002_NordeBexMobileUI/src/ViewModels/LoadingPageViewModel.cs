@@ -55,16 +55,16 @@ namespace NordeBex.Mobile.UI.ViewModels
             if(accountMediator.IsDeviceLoggedIn() && !accountMediator.IsLoggedIn())
             {
                 var getUserResult = await accountMediator.RefreshUserData();
-                // Success also requires the mediator to report logged in afterwards; a true result
-                // without that closes nothing and leaves the page open.
+                // Success also requires the mediator to report logged in afterwards; anything else
+                // prompts while the device is still signed in.
                 if (getUserResult != null && (bool)getUserResult && accountMediator.IsLoggedIn())
                 {
                     eventAggregator.GetEvent<LoginEvent>().Publish(true);
                     await Close();
                 }
-                else if(getUserResult == null)
+                else if(getUserResult == null || accountMediator.IsDeviceLoggedIn())
                 {
-                    // Only a null result prompts; false falls through with no dialog and no close.
+                    // No prompt when a 401 signed the device out: its LoginEvent has closed the page.
                     var result = await pageDialogService.DisplayActionSheetAsync("Unable to retrieve your information, what would you like to do?", "Close", null, TryAgainMessage, LogOutMessage);
                     switch(result)
                     {
