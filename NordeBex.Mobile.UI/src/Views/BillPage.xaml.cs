@@ -1,7 +1,7 @@
+using Xamarin.Forms;
+
 namespace NordeBex.Mobile.UI.Views {
-    
-    
-    public partial class BillPage : global::Xamarin.Forms.ContentPage {
+    public partial class BillPage : ContentPage {
         public BillPage() {
             InitializeComponent();
         }

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace NordeBex.Mobile.UI.Views.Partials
 {
-	public partial class LoggedOutBillCardPartial: global::Xamarin.Forms.ContentView
+	public partial class LoggedOutBillCardPartial : ContentView
 	{
 		public LoggedOutBillCardPartial()
 		{

@@ -1,9 +1,0 @@
-namespace NordeBex.Mobile.UI.Views {
-    
-    
-    public partial class MorePage : global::Xamarin.Forms.ContentPage {
-        public MorePage() {
-            this.InitializeComponent();
-        }
-    }
-}

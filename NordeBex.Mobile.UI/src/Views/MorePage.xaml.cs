@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace NordeBex.Mobile.UI.Views {
+    public partial class MorePage : ContentPage {
+        public MorePage() {
+            InitializeComponent();
+        }
+    }
+}
