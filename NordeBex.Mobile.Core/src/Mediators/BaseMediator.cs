@@ -188,7 +188,7 @@ namespace NordeBex.Mobile.Core.Mediators
             var responseResult = ApiResult.Error;
             try
             {
-                var result = await serviceClient.InvokeApiAsync(endpoint, method, parameters);
+                await serviceClient.InvokeApiAsync(endpoint, method, parameters);
                 responseResult = ApiResult.Success;
             }
             catch (MobileServiceInvalidOperationException msioex)
@@ -239,7 +239,7 @@ namespace NordeBex.Mobile.Core.Mediators
             var responseResult = ApiResult.Error;
             try
             {
-                var result = await serviceClient.InvokeApiAsync<T, string>(endpoint, data, method, parameters);
+                await serviceClient.InvokeApiAsync<T, string>(endpoint, data, method, parameters);
                 responseResult = ApiResult.Success;
             }
             catch (MobileServiceInvalidOperationException msioex)
