@@ -1,5 +1,5 @@
-// Stand-in for Prism.Navigation (Prism.Forms): page navigation by registered name, following the
-// rules in shared/DESIGN.md ("Navigation rules the Prism stand-in follows").
+// Stand-in for Prism.Navigation (Prism.Forms): page navigation by registered name, modal or pushed
+// on the caller's NavigationPage as the app's callers expect.
 using System;
 using System.Collections.Generic;
 using System.Linq;

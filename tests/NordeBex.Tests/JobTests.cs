@@ -12,7 +12,7 @@ using Xunit;
 namespace NordeBex.Tests
 {
     /// <summary>
-    /// One test a job of shared/DESIGN.md, acting as the user does on the phone stand-in.
+    /// One test for each job the app does, acting as the user does on the phone stand-in.
     /// </summary>
     public class JobTests : AppTest
     {
